@@ -27,10 +27,9 @@ public class Controller : MonoBehaviour {
 		if (Input.GetKey(KeyCode.Space) || Input.touchCount > 0)
 		{	
 			movingLeft = false;
-			// Holding input moves the character toward negative x until it reaches x 1.2, so the
-			// bounds only stop motion once it is past them.
+			// Holding input moves the character right, up to x 1.2; letting go moves it left, down to x -1.2.
 			if (transform.position.x < 1.2f) {
-				transform.Translate(-1 * speed * Time.deltaTime, 0, 0);
+				transform.Translate(speed * Time.deltaTime, 0, 0);
 				movingRight = true;
 			} else {
 				movingRight = false;
@@ -40,7 +39,7 @@ public class Controller : MonoBehaviour {
 		{
 			movingRight = false;
 			if (transform.position.x > -1.2f) {
-				transform.Translate(speed * Time.deltaTime, 0, 0);
+				transform.Translate(-1 * speed * Time.deltaTime, 0, 0);
 				movingLeft = true;
 			} else {
 				movingLeft = false;
