@@ -9,10 +9,6 @@ public class GameTests {
 
 	const float Step = 1 / 60f;
 
-	static GameObject Find (string name) {
-		return GameObject.Find(name);
-	}
-
 	static void Run (int frames) {
 		for (int i = 0; i < frames; i++)
 			Application.Frame();
@@ -27,7 +23,7 @@ public class GameTests {
 	// The game level from a fresh start, one frame run
 	static GameMaster StartGame (bool spawning) {
 		Application.Launch(Program.levels, 1);
-		GameMaster master = Find("GameMaster").GetComponent<GameMaster>();
+		GameMaster master = GameObject.Find("GameMaster").GetComponent<GameMaster>();
 		if (!spawning)
 			master.foodSpawnTime = master.pillowSpawnTime = 1000;
 		Run(1);
@@ -35,27 +31,27 @@ public class GameTests {
 	}
 
 	static Vector3 PlayerAt () {
-		return Find("Player").transform.position;
+		return GameObject.Find("Player").transform.position;
 	}
 
 	[Fact]
 	public void MenuTogglesCreditsShowsHighScoreAndPlays () {
 		Application.Launch(Program.levels, 0);
 		Program.Click("CreditsButton");
-		Assert.NotNull(Find("Credits"));
-		Assert.Null(Find("PlayButton"));
+		Assert.NotNull(GameObject.Find("Credits"));
+		Assert.Null(GameObject.Find("PlayButton"));
 		Program.Click("CreditsButton");
-		Assert.Null(Find("Credits"));
-		Assert.NotNull(Find("PlayButton"));
+		Assert.Null(GameObject.Find("Credits"));
+		Assert.NotNull(GameObject.Find("PlayButton"));
 
 		UIMaster.highScore = 42;
 		Run(1);
-		Assert.Equal("42", Find("HighScore").GetComponent<Text>().text);
+		Assert.Equal("42", GameObject.Find("HighScore").GetComponent<Text>().text);
 
 		Program.Click("PlayButton");
 		Run(1);
-		Assert.Null(Find("Menu"));
-		Assert.NotNull(Find("GameMaster"));
+		Assert.Null(GameObject.Find("Menu"));
+		Assert.NotNull(GameObject.Find("GameMaster"));
 	}
 
 	[Fact]
@@ -75,10 +71,10 @@ public class GameTests {
 	[Fact]
 	public void FoodAndPillowsSpawnRiseAndGoAtTheTop () {
 		StartGame(true);
-		Transform spawner = Find("Spawner").transform;
+		Transform spawner = GameObject.Find("Spawner").transform;
 		foreach (string name in new[] { "Pillow(Clone)", "Food(Clone)" }) {
-			RunWhile(() => Find(name) == null);
-			Transform spawned = Find(name).transform;
+			RunWhile(() => GameObject.Find(name) == null);
+			Transform spawned = GameObject.Find(name).transform;
 			Assert.Equal(spawner.position.y, spawned.position.y);
 			if (name == "Food(Clone)")
 				Assert.InRange(spawned.position.x, -1.2f, 1.2f);
@@ -105,7 +101,7 @@ public class GameTests {
 			if (GameMaster.score != last)
 				ticks.Add((Time.time, GameMaster.score - last));
 			last = GameMaster.score;
-			Assert.Equal(last.ToString(), Find("Score").GetComponent<Text>().text);
+			Assert.Equal(last.ToString(), GameObject.Find("Score").GetComponent<Text>().text);
 		}
 
 		for (int i = 1; i < ticks.Count; i++)
@@ -119,7 +115,7 @@ public class GameTests {
 	[Fact]
 	public void FoodGrowsThePlayerAndPillowsPushItUp () {
 		GameMaster master = StartGame(false);
-		Transform player = Find("Player").transform;
+		Transform player = GameObject.Find("Player").transform;
 		for (int size = 2; size <= 4; size++) {
 			float y = player.position.y;
 			int score = GameMaster.score;
@@ -130,7 +126,7 @@ public class GameTests {
 			Assert.DoesNotContain(food, Application.objects);
 			int shown = System.Math.Min(size, 3);
 			for (int i = 1; i <= 3; i++)
-				Assert.Equal(i == shown, Find("Size" + i) != null);
+				Assert.Equal(i == shown, GameObject.Find("Size" + i) != null);
 		}
 
 		float before = player.position.y;
@@ -141,9 +137,9 @@ public class GameTests {
 
 		// After 3 s without food the player shrinks a size
 		Run(170);
-		Assert.NotNull(Find("Size3"));
+		Assert.NotNull(GameObject.Find("Size3"));
 		Run(20);
-		Assert.NotNull(Find("Size2"));
+		Assert.NotNull(GameObject.Find("Size2"));
 	}
 
 	[Theory]
@@ -153,8 +149,8 @@ public class GameTests {
 		StartGame(false);
 		UIMaster.highScore = highScore;
 		Input.keys.Add(KeyCode.W);
-		RunWhile(() => Find("Player") != null);
-		Assert.NotNull(Find("GameOver"));
+		RunWhile(() => GameObject.Find("Player") != null);
+		Assert.NotNull(GameObject.Find("GameOver"));
 		Assert.Equal(System.Math.Max(highScore, GameMaster.score), UIMaster.highScore);
 		int score = GameMaster.score;
 		Run(60);
@@ -162,7 +158,7 @@ public class GameTests {
 
 		Program.Click("BackButton");
 		Run(1);
-		Assert.NotNull(Find("Menu"));
+		Assert.NotNull(GameObject.Find("Menu"));
 	}
 
 	[Fact]
@@ -197,7 +193,7 @@ public class GameTests {
 	[Fact]
 	public void BackgroundsRiseAndTakeTurns () {
 		StartGame(false);
-		Transform first = Find("Background0").transform, second = Find("Background1").transform;
+		Transform first = GameObject.Find("Background0").transform, second = GameObject.Find("Background1").transform;
 		Assert.True(first.position.y > 0);
 		RunWhile(() => first.position.y > second.position.y);
 		Assert.InRange(second.position.y, 0, 2);
