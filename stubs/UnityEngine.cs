@@ -212,7 +212,10 @@ namespace UnityEngine {
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {
 					Collider a = colliders[i], b = colliders[j];
-					if (a.Touches(b) && touchingNow.Add((a, b)) && !touching.Contains((a, b))) {
+					if (!a.Touches(b))
+						continue;
+					touchingNow.Add((a, b));
+					if (!touching.Contains((a, b))) {
 						Trigger(a, b);
 						Trigger(b, a);
 					}
@@ -231,7 +234,7 @@ namespace UnityEngine {
 		}
 
 		static void Trigger (Collider c, Collider other) {
-			foreach (MonoBehaviour b in c.gameObject.components.OfType<MonoBehaviour>().ToList())
+			foreach (MonoBehaviour b in c.gameObject.components.OfType<MonoBehaviour>())
 				b.Call("OnTriggerEnter", other);
 		}
 
