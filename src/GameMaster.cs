@@ -63,7 +63,7 @@ public class GameMaster : MonoBehaviour {
 			if (lastObject == null || Mathf.Abs(lastObject.transform.position.y - spawner.position.y) > 1.2f)
 			{
 				Vector3 rand = new Vector3(Random.Range(-startPos, startPos), 0, 0);
-				lastObject = Instantiate(food, spawner.position + rand, spawner.rotation) as GameObject;
+				lastObject = Instantiate(food, spawner.position + rand, spawner.rotation);
 				lastObject.transform.parent = spawner;
 				lastFoodSpawnTime = Time.time;
 
@@ -81,7 +81,7 @@ public class GameMaster : MonoBehaviour {
 			if (lastObject == null || Mathf.Abs(lastObject.transform.position.y - spawner.position.y) > 1.2f)
 			{
 				float[] arr = new float[]{-startPos, startPos};
-				lastObject = Instantiate(pillow, new Vector3(arr[Random.Range(0, 2)], spawner.position.y, spawner.position.z), spawner.rotation) as GameObject;
+				lastObject = Instantiate(pillow, new Vector3(arr[Random.Range(0, 2)], spawner.position.y, spawner.position.z), spawner.rotation);
 				lastObject.transform.parent = spawner;
 				lastPillowSpawnTime = Time.time;
 
