@@ -80,8 +80,8 @@ public class GameMaster : MonoBehaviour {
 		{
 			if (lastObject == null || Mathf.Abs(lastObject.transform.position.y - spawner.position.y) > 1.2f)
 			{
-				float[] arr = new float[]{-startPos, startPos};
-				lastObject = Instantiate(pillow, new Vector3(arr[Random.Range(0, 2)], spawner.position.y, spawner.position.z), spawner.rotation);
+				float[] lanes = new float[]{-startPos, startPos};
+				lastObject = Instantiate(pillow, new Vector3(lanes[Random.Range(0, 2)], spawner.position.y, spawner.position.z), spawner.rotation);
 				lastObject.transform.parent = spawner;
 				lastPillowSpawnTime = Time.time;
 

@@ -11,14 +11,14 @@ public class ScrollEnvironment : MonoBehaviour {
 	private Vector3 pos;
 	
 	public static float speed = 0.5f;
-	float cp;
+	float startHeight;
 
 	void Start () 
 	{
 		// The inspector value replaces the static default each time the scene starts.
 		speed = moveSpeed;
 
-		cp = bg [0].transform.position.y;
+		startHeight = bg [0].transform.position.y;
 		pos = bg [1].transform.position;
 	
 	}
@@ -32,9 +32,9 @@ public class ScrollEnvironment : MonoBehaviour {
 
 		// When the active background comes within 2 units of the first one's start height, the
 		// other background jumps to this one's spawn point, and the roles swap.
-		if (Mathf.Abs(bg[index].transform.position.y - cp) < 2)
+		if (Mathf.Abs(bg[index].transform.position.y - startHeight) < 2)
 		{
-			if (bg [index].transform.position.y > cp)
+			if (bg [index].transform.position.y > startHeight)
 			{
 				pos = spawns [index].position;
 				index = (index + 1) % 2;
